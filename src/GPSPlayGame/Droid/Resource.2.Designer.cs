@@ -4,7 +4,6 @@ namespace GPSPlayGame.Droid {
 	/// <summary>
 	///  This file was automatically generated and should not be edited.
 	/// </summary>
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "12.2.0.155")]
 	public partial class Resource {
 		public partial class Style {
 			static Style () {
