@@ -43,7 +43,7 @@ public class JobTests
     [Fact]
     public void Permissions()
     {
-        Assert.EndsWith("CAMERA\nCAMERA\nRECORD_AUDIO\nWRITE_EXTERNAL_STORAGE\nREAD_EXTERNAL_STORAGE\n", Run("grant", "deny", "grant", "grant", "grant", "grant").Replace("asked android.permission.", ""));
+        Assert.EndsWith("LOCATION\nCAMERA\nRECORD_AUDIO\nWRITE_EXTERNAL_STORAGE\nREAD_EXTERNAL_STORAGE\n", Run("grant", "grant", "grant", "grant", "deny", "grant").Replace("asked android.permission.", ""));
     }
 
     [Fact]

@@ -79,7 +79,7 @@ namespace CustomRenderer.Droid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
-            if (grantResults.Length != 0)
+            if (grantResults.Length != 0 && grantResults[0] == Permission.Granted)
                 CheckAllPermissions();
         }
 
