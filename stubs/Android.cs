@@ -32,9 +32,8 @@ namespace Android.App
     public class Activity : Context
     {
         public readonly Views.Window Window = new();
-        public int Theme;
         public Application Application => (Application)Application.Context;
-        public void SetTheme(int resid) => Theme = resid;
+        public void SetTheme(int resid) { }
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }

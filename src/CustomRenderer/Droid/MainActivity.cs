@@ -41,7 +41,6 @@ namespace CustomRenderer.Droid
 
             SetTheme(16973931);
             base.OnCreate(bundle);
-            var tm = this.Theme;
             Xamarin.Forms.Forms.Init(this, bundle);
             LoadApplication(new App());
             instance = this;
@@ -174,9 +173,8 @@ namespace CustomRenderer.Droid
                             }
                         }
                     }
-                    catch (System.Exception ex)
+                    catch (System.Exception)
                     {
-                        var s1 = ex.Message;
                     }
                 }
             }
