@@ -123,18 +123,18 @@ namespace CustomRenderer.Droid
             {
                 int width = image.Width;
                 int height = image.Height;
-                float ratioBitmap = (float)width / (float)height;
-                float ratioMax = (float)maxWidth / (float)maxHeight;
+                float ratioBitmap = (float)width / height;
+                float ratioMax = (float)maxWidth / maxHeight;
 
                 int finalWidth = maxWidth;
                 int finalHeight = maxHeight;
                 if (ratioMax > ratioBitmap)
                 {
-                    finalWidth = (int)((float)maxHeight * ratioBitmap);
+                    finalWidth = (int)(maxHeight * ratioBitmap);
                 }
                 else
                 {
-                    finalHeight = (int)((float)maxWidth / ratioBitmap);
+                    finalHeight = (int)(maxWidth / ratioBitmap);
                 }
                 image = Android.Graphics.Bitmap.CreateScaledBitmap(image, finalWidth, finalHeight, true);
                 return image;
